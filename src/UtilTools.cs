@@ -25,6 +25,7 @@ public class UtilTools : MonoBehaviour {
 	/// For example, 9,5,3 with 6 becomes 9,6,5.
 	/// </summary>
 	public static void	CheckAndSetScore(int score){
+		readScores();
 		for(int i=1;i<=10;i++){
 				if(	Scores[i-1]<score){
 					PlayerPrefs.SetInt("score"+i,score);
