@@ -28,7 +28,7 @@ namespace UnityEngine
 		/// <summary>Takes a prefab and its children out of the scene: only its copies get frames.</summary>
 		public static GameObject Asset(GameObject prefab)
 		{
-			scene.Remove(prefab.gameObject);
+			scene.Remove(prefab);
 			foreach (Transform child in prefab.transform.children) Asset(child.gameObject);
 			return prefab;
 		}
@@ -56,8 +56,10 @@ namespace UnityEngine
 			foreach (string message in new[] { "Update", "LateUpdate", "OnGUI" })
 				foreach (MonoBehaviour script in Scripts()) if (script.started) Call(script, message);
 			foreach (var c in coroutines.ToArray())
-				if (c.owner.gameObject.destroyed || !(c.routine.Current is AsyncOperation op && !op.isDone) && !c.routine.MoveNext())
-					coroutines.Remove(c);
+			{
+				bool waiting = c.routine.Current is AsyncOperation operation && !operation.isDone;
+				if (c.owner.gameObject.destroyed || !waiting && !c.routine.MoveNext()) coroutines.Remove(c);
+			}
 			foreach (AsyncOperation op in loads.ToArray())
 				if (--op.framesLeft == 0) { op.isDone = true; pending = op.level; }
 			inFrame = false;
@@ -94,7 +96,7 @@ namespace UnityEngine
 		static Object Alive(Object o) => o is null || o.gone ? null : o;
 		public static bool operator ==(Object a, Object b) => ReferenceEquals(Alive(a), Alive(b));
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object other) => other is Object o ? this == o : other == null && Alive(this) == null;
+		public override bool Equals(object other) => other is Object o && this == o;
 		public override int GetHashCode() => base.GetHashCode();
 
 		public static Object Instantiate(Object original) => Copy((GameObject) original, null);
