@@ -868,16 +868,16 @@ public class RunWorld : MonoBehaviour {
             }
         }
 
-        // Visited marks tiles that the cleanup in CreateNewGroundIfNeed may destroy once the
-        // player has left them.
-        m_playerGround.Visited = true;
-
         if (m_playerGround == null) {
             m_playerGround = m_grounds[0];
             m_playerDirection = enDirType.North;
             m_playerNextDirection = enDirType.North;
             m_previousGroundDirection = enDirType.North;
         }
+
+        // Visited marks tiles that the cleanup in CreateNewGroundIfNeed may destroy once the
+        // player has left them.
+        m_playerGround.Visited = true;
 
         // A hole kills only a grounded player, and only while the offset is 48% to 51% of the
         // tile. With m_groundOffset 10 that span is 4.8 to 5.1 units, and the jump must be in the
@@ -1100,7 +1100,7 @@ public class RunWorld : MonoBehaviour {
         if (m_playerJumpOffset > -1) {
             return;
         }
-        AudioSource.PlayClipAtPoint(m_jumpAudioClip, Vector3.zero);
+        AudioSource.PlayClipAtPoint(m_jumpAudioClip, m_player.transform.position);
         m_playerJumpOffset = 1;
         m_playerJumpYValue = 0;
         m_player.animation.Stop();
@@ -1108,7 +1108,9 @@ public class RunWorld : MonoBehaviour {
     }
 
     private void DoRagDoll(bool upwardForce, bool IsLandMine, AudioClip clip) {
-        if (m_player == null) {
+        // Destroy(m_player) takes effect only at the end of the frame, so a second death in the
+        // same frame finds the ragdoll already made.
+        if (m_player == null || m_playerRagDoll != null) {
             return;
         }
         Camera.main.audio.Stop();
