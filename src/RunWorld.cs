@@ -180,8 +180,7 @@ public class RunWorld : MonoBehaviour {
         // The first cell is built directly from IGroundA and never passes through CreateObstacle,
         // CreateLandMine or CreateCoins, so the start tile is always plain. Unlike later models,
         // it is not parented to this object.
-        GameObject groundModel = (GameObject) Instantiate(IGroundA, groundCell.GroundPosition, Quaternion.identity);
-        groundCell.GroundModel = groundModel;
+        groundCell.GroundModel = (GameObject) Instantiate(IGroundA, groundCell.GroundPosition, Quaternion.identity);
         CreateNewGroundIfNeed(true);
     }
 
@@ -245,10 +244,9 @@ public class RunWorld : MonoBehaviour {
         }
 
         GroundCell nextCell = new GroundCell(Vector3.zero, enDirType.North, enGroundType.Run);
-        GroundCell tempPrevious = previous;
-        Vector3 nextGroundPosition = tempPrevious.GroundPosition;
+        Vector3 nextGroundPosition = previous.GroundPosition;
         nextGroundPosition.y = m_groundBaseYHight;
-        switch (tempPrevious.GroundDirection) {
+        switch (previous.GroundDirection) {
             case enDirType.North:
                 nextGroundPosition.z += m_groundOffset;
                 break;
@@ -264,7 +262,7 @@ public class RunWorld : MonoBehaviour {
         }
 
         nextCell.GroundPosition = nextGroundPosition;
-        nextCell.GroundDirection = tempPrevious.GroundDirection;
+        nextCell.GroundDirection = previous.GroundDirection;
         // The first three cells (groundCount 0 to 2) never turn; later cells turn with a 35%
         // chance.
         bool chanceToTurn = groundCount > 2 ? Random.Range(0.0f, 1.0f) < 0.35f : false;
@@ -299,20 +297,20 @@ public class RunWorld : MonoBehaviour {
         // Only the link along the previous cell's exit direction is set, plus a back link on the
         // new cell. CreateCellModel uses the back link to tell a straight tile from a corner, and
         // UpdatePlayer follows the forward link.
-        if (tempPrevious.GroundDirection == enDirType.North) {
-            tempPrevious.NeighbourN = nextCell;
+        if (previous.GroundDirection == enDirType.North) {
+            previous.NeighbourN = nextCell;
             nextCell.NeighbourS = previous;
         }
-        if (tempPrevious.GroundDirection == enDirType.South) {
-            tempPrevious.NeighbourS = nextCell;
+        if (previous.GroundDirection == enDirType.South) {
+            previous.NeighbourS = nextCell;
             nextCell.NeighbourN = previous;
         }
-        if (tempPrevious.GroundDirection == enDirType.East) {
-            tempPrevious.NeighbourE = nextCell;
+        if (previous.GroundDirection == enDirType.East) {
+            previous.NeighbourE = nextCell;
             nextCell.NeighbourW = previous;
         }
-        if (tempPrevious.GroundDirection == enDirType.West) {
-            tempPrevious.NeighbourW = nextCell;
+        if (previous.GroundDirection == enDirType.West) {
+            previous.NeighbourW = nextCell;
             nextCell.NeighbourE = previous;
         }
 
@@ -325,7 +323,6 @@ public class RunWorld : MonoBehaviour {
     }
 
     private void CreateObstacle(GroundCell groundCell) {
-        int index = m_grounds.IndexOf(groundCell);
         if (groundCell.GroundType == enGroundType.Run) {
             if (groundCell.GroundDirection == enDirType.North || groundCell.GroundDirection == enDirType.South) {
                 // Only Run tiles qualify, and only those entered straight from a tile facing the
@@ -760,7 +757,7 @@ public class RunWorld : MonoBehaviour {
         SmoothFollow followScript = (SmoothFollow) Camera.main.GetComponent(typeof (SmoothFollow));
         followScript.target = m_LookAt.transform;
 
-        look = m_player.transform.FindChild("look").transform;
+        look = m_player.transform.FindChild("look");
 
         Vector3 lookAt = look.position;
         m_LookAt.transform.position = lookAt;
@@ -1203,7 +1200,7 @@ public class RunWorld : MonoBehaviour {
         float xAbs = Mathf.Abs(xValue);
         float yAbs = Mathf.Abs(yValue);
         // When both distances are equal, the vertical branch wins.
-        if ((xAbs) > (yAbs)) {
+        if (xAbs > yAbs) {
             if (xAbs > m_TouchOffset) {
                 if (xValue > 0) {
                     ChangePlayerDir(enChangeDir.Left);
