@@ -100,7 +100,7 @@ public class RunWorld : MonoBehaviour {
 
         public List<GameObject> m_deco = new List<GameObject>();
         public List<GameObject> m_coins = new List<GameObject>();
-        public List<GameObject> m_mines = new List<GameObject>();
+        public List<GameObject> m_zombies = new List<GameObject>();
 
         public GroundCell(Vector3 groundPosition, enDirType groundDirection, enGroundType groundType) {
             GroundPosition = groundPosition;
@@ -178,7 +178,7 @@ public class RunWorld : MonoBehaviour {
         m_grounds.Add(groundCell);
 
         // The first cell is built directly from IGroundA and never passes through CreateObstacle,
-        // CreateLandMine or CreateCoins, so the start tile is always plain. Unlike later models,
+        // CreateZombies or CreateCoins, so the start tile is always plain. Unlike later models,
         // it is not parented to this object.
         groundCell.GroundModel = (GameObject) Instantiate(IGroundA, groundCell.GroundPosition, Quaternion.identity);
         CreateNewGroundIfNeed(true);
@@ -193,7 +193,7 @@ public class RunWorld : MonoBehaviour {
             // m_MaxGroundNum exactly. At the cap it adds nothing, and the loop below does no work.
             CreateNextCell(m_grounds[m_grounds.Count - 1], count);
             // The order of these calls matters. CreateObstacle sets the GroundType and GroundTheme
-            // that CreateCellModel uses to pick a prefab. CreateLandMine reads the model's name.
+            // that CreateCellModel uses to pick a prefab. CreateZombies reads the model's name.
             // CreateCoins places coins by GroundType. Only cells appended by this call are
             // processed.
             for (int i = count; i < m_grounds.Count; i++) {
@@ -201,7 +201,7 @@ public class RunWorld : MonoBehaviour {
                 CreateObstacle(m_grounds[i]);
                 CreateCellModel(m_grounds[i]);
 
-                CreateLandMine(m_grounds[i]);
+                CreateZombies(m_grounds[i]);
                 CreateCoins(m_grounds[i]);
             }
         }
@@ -225,11 +225,11 @@ public class RunWorld : MonoBehaviour {
                     m_grounds[i].m_coins.Clear();
                     m_grounds[i].m_coins.TrimExcess();
 
-                    for (int j = m_grounds[i].m_mines.Count - 1; j >= 0; j--) {
-                        Destroy(m_grounds[i].m_mines[j]);
+                    for (int j = m_grounds[i].m_zombies.Count - 1; j >= 0; j--) {
+                        Destroy(m_grounds[i].m_zombies[j]);
                     }
-                    m_grounds[i].m_mines.Clear();
-                    m_grounds[i].m_mines.TrimExcess();
+                    m_grounds[i].m_zombies.Clear();
+                    m_grounds[i].m_zombies.TrimExcess();
 
                     Destroy(m_grounds[i].GroundModel);
                     m_grounds.RemoveAt(i);
@@ -555,13 +555,13 @@ public class RunWorld : MonoBehaviour {
                 break;
         }
         if (model != null) {
-            GameObject gameObject = (GameObject) Instantiate(model, groundCell.GroundPosition, rotation);
-            gameObject.transform.parent = transform;
-            groundCell.GroundModel = gameObject;
+            GameObject groundModel = (GameObject) Instantiate(model, groundCell.GroundPosition, rotation);
+            groundModel.transform.parent = transform;
+            groundCell.GroundModel = groundModel;
         }
     }
 
-    private void CreateLandMine(GroundCell groundCell) {
+    private void CreateZombies(GroundCell groundCell) {
         string name = groundCell.GroundModel.name;
         // Only tiles whose model is named "I-Ground-A(Clone)" or "I-Ground-B(Clone)" get zombies.
         // Unity names an instance after its prefab plus "(Clone)", so this check depends on the
@@ -569,47 +569,47 @@ public class RunWorld : MonoBehaviour {
         if (name.Equals("I-Ground-A(Clone)") || name.Equals("I-Ground-B(Clone)")) {
             // Three in four eligible tiles get zombies.
             if (Random.Range(0.0f, 1.0f) > 0.25f) {
-                int minesCount = Random.Range(1, 6);
+                int zombieCount = Random.Range(1, 6);
 
                 float startTurn = 0.5f;
-                // The bound is inclusive, so the loop runs minesCount + 1 times. The integer
+                // The bound is inclusive, so the loop runs zombieCount + 1 times. The integer
                 // Random.Range(1, 6) yields 1 to 5, which gives 2 to 6 zombies per tile.
-                for (int i = 0; i <= minesCount; i++) {
+                for (int i = 0; i <= zombieCount; i++) {
                     // Integer Random.Range excludes its upper bound, so turn is −1 or 0. Each
                     // zombie therefore stands either on the centre line or 0.8 to one fixed side.
                     float turn = Random.Range(-1, 1);
 
-                    Vector3 minePositionVariant = Vector3.zero;
+                    Vector3 zombiePositionVariant = Vector3.zero;
 
                     if (groundCell.GroundDirection == enDirType.North ||
                         groundCell.GroundDirection == enDirType.South) {
-                        minePositionVariant.x = turn * 0.8f;
+                        zombiePositionVariant.x = turn * 0.8f;
                     }
 
                     if (groundCell.GroundDirection == enDirType.East ||
                         groundCell.GroundDirection == enDirType.West) {
-                        minePositionVariant.z = turn * 0.8f;
+                        zombiePositionVariant.z = turn * 0.8f;
                     }
 
-                    Vector3 minePosition = groundCell.GroundPosition;
-                    minePosition.y = m_zombieHeight;
-                    // This spreads minesCount + 1 zombies evenly from one end of the tile to the
-                    // other. With m_groundOffset 10 and minesCount 4, the offsets are −5, −2.5, 0,
+                    Vector3 zombiePosition = groundCell.GroundPosition;
+                    zombiePosition.y = m_zombieHeight;
+                    // This spreads zombieCount + 1 zombies evenly from one end of the tile to the
+                    // other. With m_groundOffset 10 and zombieCount 4, the offsets are −5, −2.5, 0,
                     // 2.5 and 5.
-                    float zOffset = i * m_groundOffset / minesCount - m_groundOffset / 2;
+                    float zOffset = i * m_groundOffset / zombieCount - m_groundOffset / 2;
 
                     switch (groundCell.GroundDirection) {
                         case enDirType.North:
-                            minePosition.z += zOffset;
+                            zombiePosition.z += zOffset;
                             break;
                         case enDirType.South:
-                            minePosition.z -= zOffset;
+                            zombiePosition.z -= zOffset;
                             break;
                         case enDirType.East:
-                            minePosition.x += zOffset;
+                            zombiePosition.x += zOffset;
                             break;
                         case enDirType.West:
-                            minePosition.x -= zOffset;
+                            zombiePosition.x -= zOffset;
                             break;
                     }
                     var index = Random.Range(0, 3);
@@ -621,11 +621,11 @@ public class RunWorld : MonoBehaviour {
                     }
                     // The yaw of 360 / (startTurn + 0.5) differs per zombie: 360° for the first,
                     // about 327.3° (360 / 1.1) for the second and 300° for the third.
-                    GameObject LandmineGameObject = (GameObject) Instantiate(zombie,
-                        minePosition + minePositionVariant, Quaternion.Euler(0.0f, 360f / (startTurn + 0.5f), 0.0f));
-                    LandmineGameObject.transform.parent = transform;
+                    GameObject zombieObject = (GameObject) Instantiate(zombie,
+                        zombiePosition + zombiePositionVariant, Quaternion.Euler(0.0f, 360f / (startTurn + 0.5f), 0.0f));
+                    zombieObject.transform.parent = transform;
 
-                    groundCell.m_mines.Add(LandmineGameObject);
+                    groundCell.m_zombies.Add(zombieObject);
                     startTurn += 0.1f;
                 }
             }
@@ -738,8 +738,8 @@ public class RunWorld : MonoBehaviour {
         }
         for (int i = 0; i < m_grounds.Count; i++) {
             // The contact radius is 0.5. The break leaves only this cell's loop.
-            for (int j = m_grounds[i].m_mines.Count - 1; j >= 0; j--) {
-                if (Vector3.Distance(m_grounds[i].m_mines[j].transform.position, m_playerColider.transform.position) <
+            for (int j = m_grounds[i].m_zombies.Count - 1; j >= 0; j--) {
+                if (Vector3.Distance(m_grounds[i].m_zombies[j].transform.position, m_playerColider.transform.position) <
                     0.5f) {
                     DoRagDoll(false, false, null);
                     break;
@@ -1011,12 +1011,12 @@ public class RunWorld : MonoBehaviour {
                 m_grounds[i].m_coins.TrimExcess();
             }
 
-            if (m_grounds[i].m_mines.Count > 0) {
-                for (int j = m_grounds[i].m_mines.Count - 1; j >= 0; j--) {
-                    Destroy(m_grounds[i].m_mines[j]);
+            if (m_grounds[i].m_zombies.Count > 0) {
+                for (int j = m_grounds[i].m_zombies.Count - 1; j >= 0; j--) {
+                    Destroy(m_grounds[i].m_zombies[j]);
                 }
-                m_grounds[i].m_mines.Clear();
-                m_grounds[i].m_mines.TrimExcess();
+                m_grounds[i].m_zombies.Clear();
+                m_grounds[i].m_zombies.TrimExcess();
             }
 
             Destroy(m_grounds[i].GroundModel);
