@@ -4,17 +4,17 @@ using System.Collections;
 public class Loading : MonoBehaviour 
 {
 	public GameObject progress;
-	UISlider progressC;
+	UISlider progressSlider;
 	AsyncOperation async;
 	float proValue;
 	void Start () 
 	{
 		StartCoroutine(loadScene(UtilTools.SceneName));
-		progressC=progress.GetComponent <UISlider>();
+		progressSlider=progress.GetComponent <UISlider>();
 	}
 	void Update () 
 	{
-		progressC.value=proValue;
+		progressSlider.value=proValue;
 		// Frame-driven, not load progress.
 		proValue+=0.01f;
 		if(proValue>=1)

@@ -66,9 +66,9 @@ public class SelectModel : MonoBehaviour {
 			RightButton.gameObject.SetActive(false);
 		}
 	}
-	private void SetUnlock(bool ac)
+	private void SetUnlock(bool locked)
 	{
-		if(ac)
+		if(locked)
 		{
 			SaleLabel.text = ModelPay[CurrIndex];
 			UnlockPanel.SetActive(true);
